@@ -138,7 +138,7 @@ namespace NorreLor
         /// buffersize must not be larger than buffer.Length or the native side can write past its
         /// end. The text is edited in place as null-terminated bytes.
         /// </summary>
-        unsafe public static bool InputText(string label, byte[] buffer, int buffersize, ImGuiInputTextFlags flags)
+        unsafe public static bool InputText(string label, byte[] buffer, int buffersize, ImGuiInputTextFlags flags = 0)
         {
             fixed (byte *buf = &buffer[0])
                 return Native.ImGui_InputText(label, buf, buffersize, flags);
@@ -171,7 +171,7 @@ namespace NorreLor
                 return Native.ImGui_InputFloat2(label, val, precision);
         }
 
-        unsafe public static bool InputVector3(string label, ref Vector3 vec, int precision)
+        unsafe public static bool InputVector3(string label, ref Vector3 vec, int precision = -1)
         {
             fixed (Vector3 *val = &vec)
                 return Native.ImGui_InputFloat3(label, val, precision);
@@ -237,7 +237,7 @@ namespace NorreLor
             Leaf                 = 1 << 8,   // No collapsing, no arrow (use as a convenience for leaf nodes).
             Bullet               = 1 << 9,   // Display a bullet instead of arrow
             FramePadding         = 1 << 10,  // Use FramePadding (even for an unframed text node) to vertically align text baseline to regular widget height. Equivalent to calling AlignTextToFramePadding().
-            SpanAllAvailWidth = 1 << 11,  // Extend hit box to the right-most edge, even if not framed. This is not the default in order to allow adding other items on the same line without using AllowItemOverlap mode.
+            SpanAvailWidth = 1 << 11,  // Extend hit box to the right-most edge, even if not framed. This is not the default in order to allow adding other items on the same line without using AllowItemOverlap mode.
             NavLeftJumpsBackHere = 1 << 13,  // (WIP) Nav: left direction may move to this TreeNode() from any of its child (items submitted between TreeNode and TreePop)
             /// <summary>
             /// Composite flag matching Dear ImGui's CollapsingHeader: it is framed, does not push
@@ -268,7 +268,7 @@ namespace NorreLor
         /// flags is forwarded untyped as native ImGuiComboFlags. Call EndCombo only when this
         /// returns true.
         /// </summary>
-        public static bool BeginCombo(string label, string preview, int flags)
+        public static bool BeginCombo(string label, string preview, int flags = 0)
         {
             return Native.ImGui_BeginCombo(label, preview, flags);
         }
@@ -281,7 +281,7 @@ namespace NorreLor
         /// <summary>
         /// A size of zero lets Dear ImGui pick the size automatically.
         /// </summary>
-        unsafe public static bool Selectable(string label, bool selected, int flags, Vector2 size)
+        unsafe public static bool Selectable(string label, bool selected, int flags = 0, Vector2 size = default)
         {
             return Native.ImGui_Selectable(label, selected, flags, &size);
         }

@@ -73,9 +73,9 @@ namespace NorreLor
             {
                 IntPtr col = collider.CreateNative(World);
                 // Rotation comes from the derived world orientation, while position passes
-                // useDerived false.
-                Matrix matrix = Matrix.AffineTransformation(1, SceneNode.GetWorldOrientation(true), SceneNode.GetWorldPosition(useDerived: false));
-                _native = Native.NewtonWorld_CreateDynamicBody(World._native, col, (float*)&matrix);
+                // forceUpdate false.
+                Matrix matrix = Matrix.AffineTransformation(1, SceneNode.GetWorldOrientation(true), SceneNode.GetWorldPosition(forceUpdate: false));
+                _native = Native.NewtonWorld_CreateDynamicBody(World._native, col, &matrix);
                 // Mass properties are computed from the shape, so this must run before the
                 // collision is released below.
                 Native.NewtonBody_SetMassProperties(_native, Mass, col);

@@ -29,7 +29,7 @@ namespace NorreLor
             Matrix transform = Matrix.AffineTransformation(1, OffsetRot, OffsetPos);
             // The matrix is passed by address, so it must stay a local on the stack for the
             // duration of the call.
-            return Native.NewtonWorld_CreateBox(world._native, Size.X, Size.Y, Size.Z, 0, (float*)&transform);
+            return Native.NewtonWorld_CreateBox(world._native, Size.X, Size.Y, Size.Z, 0, &transform);
         }
     }
 
@@ -41,7 +41,7 @@ namespace NorreLor
         internal override unsafe IntPtr CreateNative(NewtonWorld world)
         {
             Matrix transform = Matrix.AffineTransformation(1, OffsetRot, OffsetPos);
-            return Native.NewtonWorld_CreateSphere(world._native, Radius, 0, (float*)&transform);
+            return Native.NewtonWorld_CreateSphere(world._native, Radius, 0, &transform);
         }
     }
 }

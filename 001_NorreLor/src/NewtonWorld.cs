@@ -25,7 +25,7 @@ namespace NorreLor
                 if (_native == IntPtr.Zero)
                     return;
 
-                Native.NewtonWorld_SetGravity(_native, (float*)&value);
+                Native.NewtonWorld_SetGravity(_native, &value);
             }
         }
 
@@ -122,7 +122,7 @@ namespace NorreLor
                 {
                     // Copied to a local so its address can be taken for the native call.
                     var gravity = _gravity;
-                    Native.NewtonWorld_SetGravity(_native, (float*)&gravity);
+                    Native.NewtonWorld_SetGravity(_native, &gravity);
                 }
                 Native.NewtonWorld_SetTimeScale(_native, _timeScale);
                 Native.NewtonWorld_SetInterpolation(_native, _interpolate);

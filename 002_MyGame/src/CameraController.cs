@@ -13,13 +13,13 @@ namespace MyGame {
         private float speedBoost = 1f;
 
         public override void OnKeyPressed(KeyCode key) {
-            if(key == KeyCode.W) {
+            if(key == KeyCode.KEY_W) {
                 wasd[0] = 1;
-            } else if(key == KeyCode.A) {
+            } else if(key == KeyCode.KEY_A) {
                 wasd[1] = 1;
-            } else if(key == KeyCode.S) {
+            } else if(key == KeyCode.KEY_S) {
                 wasd[2] = 1;
-            } else if(key == KeyCode.D) {
+            } else if(key == KeyCode.KEY_D) {
                 wasd[3] = 1;
             }
 
@@ -30,13 +30,13 @@ namespace MyGame {
         }
 
         public override void OnKeyReleased(KeyCode key) {
-            if(key == KeyCode.W) {
+            if(key == KeyCode.KEY_W) {
                 wasd[0] = 0;
-            } else if(key == KeyCode.A) {
+            } else if(key == KeyCode.KEY_A) {
                 wasd[1] = 0;
-            } else if(key == KeyCode.S) {
+            } else if(key == KeyCode.KEY_S) {
                 wasd[2] = 0;
-            } else if(key == KeyCode.D) {
+            } else if(key == KeyCode.KEY_D) {
                 wasd[3] = 0;
             }
 
@@ -46,13 +46,13 @@ namespace MyGame {
         }
 
         public override void OnMouseButtonDown(MouseButton button) {
-            if(button == MouseButton.Right) {
+            if(button == MouseButton.RIGHT) {
                 Engine.InputGameMode = true;
             }
         }
 
         public override void OnMouseButtonUp(MouseButton button) {
-            if(button == MouseButton.Right) {
+            if(button == MouseButton.RIGHT) {
                 Engine.InputGameMode = false;
             }
         }
@@ -83,8 +83,8 @@ namespace MyGame {
 
                 // Yaw turns around the world axis and pitch around the local one, so looking
                 // around never introduces roll.
-                _ = SceneNode.Yaw(yaw, TransformSpace.World);
-                _ = SceneNode.Pitch(pitch, TransformSpace.Local);
+                SceneNode.Yaw(yaw, TransformSpace.TS_WORLD);
+                SceneNode.Pitch(pitch, TransformSpace.TS_LOCAL);
 
                 // Resetting here means each mouse movement is applied only once.
                 yaw = pitch = 0;
@@ -104,7 +104,7 @@ namespace MyGame {
                 var moveSpeed = 5f * speedBoost;
 
                 translation *= elapsedTime * moveSpeed;
-                _ = SceneNode.Translate(translation, TransformSpace.Local);
+                SceneNode.Translate(translation, TransformSpace.TS_LOCAL);
             }
         }
     }

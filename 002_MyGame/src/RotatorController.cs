@@ -20,17 +20,17 @@ namespace MyGame {
         private int[] keys = new int[2];
 
         public override void OnKeyPressed(KeyCode key) {
-            if(key == KeyCode.Left) {
+            if(key == KeyCode.KEY_LEFT) {
                 keys[0] = 1;
-            } else if(key == KeyCode.Right) {
+            } else if(key == KeyCode.KEY_RIGHT) {
                 keys[1] = 1;
             }
         }
 
         public override void OnKeyReleased(KeyCode key) {
-            if(key == KeyCode.Left) {
+            if(key == KeyCode.KEY_LEFT) {
                 keys[0] = 0;
-            } else if(key == KeyCode.Right) {
+            } else if(key == KeyCode.KEY_RIGHT) {
                 keys[1] = 0;
             }
         }

@@ -7,8 +7,8 @@ namespace MyGame {
         public override void Preprocess() {
             // These primitives have to be registered before any Model refers to "Plane" or "Box"
             // by name.
-            _ = Scene.CreatePlanePrimitive("Plane", 200f, 200f);
-            _ = Scene.CreateBoxPrimitive("Box", 1f, 1f, 1f);
+            Scene.CreatePlanePrimitive("Plane", 200f, 200f);
+            Scene.CreateBoxPrimitive("Box", 1f, 1f, 1f);
 
             _ = Scene.DefaultCamera.SceneNode.CreateComponent<CameraController>();
             // The physics world sits on the root node so every body in the scene shares it.
@@ -61,7 +61,7 @@ namespace MyGame {
         }
 
         public override void OnKeyPressed(NorreLor.KeyCode key) {
-            if(key == NorreLor.KeyCode.Space) {
+            if(key == NorreLor.KeyCode.KEY_SPACE) {
                 if(boxStack != null) {
                     // The old stack is destroyed first so repeated presses replace the stack
                     // rather than piling up more boxes.
