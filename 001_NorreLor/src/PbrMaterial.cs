@@ -14,7 +14,7 @@ namespace NorreLor
         /// <summary>
         /// Ambient stays white unless set, for both constructors.
         /// </summary>
-        private Color4 _ambient = new Color4(1, 1, 1, 1);
+        private Color4 _ambient = Color4.White;
         private Color4 _albedo = Color4.White;
 
         private int _ambientUniformIndex = -1;

@@ -76,16 +76,16 @@ namespace NorreLor
             _perfInfo = new PerformanceInfo(gameWindow, 120);
 
             //PBR without any textures
-            ShaderManager.CreateShader("PBR_NOTEXTURE", @"Shaders\pbr.vert", @"Shaders\pbr_notexture.frag");
+            ShaderManager.CreateShader("PBR_NOTEXTURE", @"Shaders/pbr.vert", @"Shaders/pbr_notexture.frag");
             //PBR with textures supplied as uniforms
-            ShaderManager.CreateShader("PBR_TEXTURED", @"Shaders\pbr.vert", @"Shaders\pbr_textured.frag");
+            ShaderManager.CreateShader("PBR_TEXTURED", @"Shaders/pbr.vert", @"Shaders/pbr_textured.frag");
 
-            ShaderManager.CreateShader("SKYBOX", @"Shaders\skybox.vert", @"Shaders\skybox.frag");
-            ShaderManager.CreateShader("SHADOWMAP", @"Shaders\shadowmap.vert", @"Shaders\shadowmap.frag");
-            ShaderManager.CreateShader("IRRADIANCE", @"Shaders\irradiancemap.vert", @"Shaders\irradiancemap.frag");
-            ShaderManager.CreateShader("PREFILTER", @"Shaders\prefilter.vert", @"Shaders\prefilter.frag");
-            ShaderManager.CreateShader("BRDF", @"Shaders\brdf.vert", @"Shaders\brdf.frag");
-            ShaderManager.CreateShader("DEBUG", @"Shaders\debug.vert", @"Shaders\debug.frag");
+            ShaderManager.CreateShader("SKYBOX", @"Shaders/skybox.vert", @"Shaders/skybox.frag");
+            ShaderManager.CreateShader("SHADOWMAP", @"Shaders/shadowmap.vert", @"Shaders/shadowmap.frag");
+            ShaderManager.CreateShader("IRRADIANCE", @"Shaders/irradiancemap.vert", @"Shaders/irradiancemap.frag");
+            ShaderManager.CreateShader("PREFILTER", @"Shaders/prefilter.vert", @"Shaders/prefilter.frag");
+            ShaderManager.CreateShader("BRDF", @"Shaders/brdf.vert", @"Shaders/brdf.frag");
+            ShaderManager.CreateShader("DEBUG", @"Shaders/debug.vert", @"Shaders/debug.frag");
 
             //debug materials
             _debugMaterial = new DebugMaterial();

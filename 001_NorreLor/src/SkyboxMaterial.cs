@@ -27,12 +27,12 @@ namespace NorreLor
             // Face order follows GL cube map targets: +X, -X, +Y, -Y, +Z, -Z; reordering the list
             // swaps faces.
             _skyboxTexture = TextureManager.LoadCubemap("SKYBOX", new string[] {
-                @"skybox\miramar_ft.png",
-                @"skybox\miramar_bk.png",
-                @"skybox\miramar_up.png",
-                @"skybox\miramar_dn.png",
-                @"skybox\miramar_rt.png",
-                @"skybox\miramar_lf.png"
+                @"skybox/miramar_ft.png",
+                @"skybox/miramar_bk.png",
+                @"skybox/miramar_up.png",
+                @"skybox/miramar_dn.png",
+                @"skybox/miramar_rt.png",
+                @"skybox/miramar_lf.png"
             });
         }
 

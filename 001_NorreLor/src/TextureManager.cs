@@ -47,7 +47,7 @@ namespace NorreLor
             if(Textures.ContainsKey(name))
                 return Textures[name];
             else
-                return LoadTexture(name, @"textures\" + name);
+                return LoadTexture(name, @"textures/" + name);
         }
     }
 }
