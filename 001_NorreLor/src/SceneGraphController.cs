@@ -89,7 +89,8 @@ namespace NorreLor
                     if (!_selectedNodes.ContainsKey(clickedNode.ID))
                     {
                         foreach (var node in _selectedNodes)
-                            node.Value.SetSelected(false);
+                            if(!node.Value.Destroyed)
+                                node.Value.SetSelected(false);
 
                         _selectedNodes.Clear();
                         _selectedNodes.Add(clickedNode.ID, clickedNode);
@@ -100,7 +101,8 @@ namespace NorreLor
                 else
                 {
                     foreach (var node in _selectedNodes)
-                        node.Value.SetSelected(false);
+                        if(!node.Value.Destroyed)
+                            node.Value.SetSelected(false);
 
                     _selectedNodes.Clear();
                     _lastSelectedNode = null;
@@ -227,7 +229,8 @@ namespace NorreLor
                             if(clickedIdx > _lastClickedIdx)
                             { 
                                 foreach (var node in _selectedNodes)
-                                    node.Value.SetSelected(false);
+                                    if(!node.Value.Destroyed)
+                                        node.Value.SetSelected(false);
 
                                 _selectedNodes.Clear();
                                 // Restarts the counter so TraverseSelect numbers nodes from the
@@ -238,7 +241,8 @@ namespace NorreLor
                             else if(clickedIdx < _lastClickedIdx)
                             {
                                 foreach (var node in _selectedNodes)
-                                    node.Value.SetSelected(false);
+                                    if(!node.Value.Destroyed)
+                                        node.Value.SetSelected(false);
 
                                 _selectedNodes.Clear();
                                 idx = 0;

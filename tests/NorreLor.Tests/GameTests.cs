@@ -278,18 +278,32 @@ namespace NorreLor.Tests
             Assert.Empty(Selected());
         }
 
-        [Fact]
-        public void M09_ClickPicksTheModelUnderTheMouse()
+        /// <summary>
+        /// A model at (0,5,0) in the stack, where the camera looks.
+        /// </summary>
+        void StackTarget()
         {
-            var target = scene.RootNode.CreateChild("Target");
+            var target = Node("Stack of boxes").CreateChild("Target");
             target.Position = new Vector3(0, 5, 0);
             target.CreateComponent<Model>().Mesh = "Box";
             game.OnUpdate(0);
+        }
+
+        [Fact]
+        public void M09_ClickPicksTheModelUnderTheMouseEvenAfterSpaceDestroyedTheSelection()
+        {
+            StackTarget();
             Click(game.ScreenWidth / 2, game.ScreenHeight / 2);
             Assert.Equal(new[] { "Target" }, Selected());
+            // Space destroys the stack with the selected target; the clicks step over it.
+            Key((int)KeyCode.KEY_SPACE);
+            Click(game.ScreenWidth / 2, game.ScreenHeight / 2);
+            Assert.Equal(new[] { "Plane" }, Selected());
+            StackTarget();
+            Click(game.ScreenWidth / 2, game.ScreenHeight / 2);
+            Key((int)KeyCode.KEY_SPACE);
             Click(1000, 40);
             Assert.Empty(Selected());
-            Remove(target);
         }
 
         [Fact]
