@@ -157,15 +157,20 @@ namespace BEApp.Tests
                 Assert.True(ImGuiNative.ImGui_DrawData_GetCommandListCount() > 0);
                 Assert.True(ImGuiNative.ImGui_DrawData_CommandList_GetVertexBufferSize(0) > 100);
                 Assert.True(SceneManager.PerformanceInfo.ShaderSwitches >= 4);
+                // The first row, "GC Total memory:", in Roboto Medium 14 px ends by x 166; in Dear
+                // ImGui's default font, 7 px a letter, it runs to x 180.
+                int right = Enumerable.Range(60, 130).Last(x => Enumerable.Range(86, 18).Any(y => Pixel(x, y).G > 150));
+                Assert.InRange(right, 155, 166);
             });
 
-            // The Fullscreen check box of the Debug window, which ImGui places at (60, 60). (Xvfb
-            // has no swap control, so the Vsync box beside it changes nothing that can be seen.)
+            // The Fullscreen check box of the Debug window, which ImGui places at (60, 60), in the
+            // tenth row of 18 px. (Xvfb has no swap control, so the Vsync box beside it changes
+            // nothing that can be seen.)
             Point place = fx.Run(app => app.Location);
-            fx.Click(169, 250);
+            fx.Click(170, 260);
             Assert.Equal(WindowBorder.Hidden, fx.Run(app => app.WindowBorder));
             Assert.Equal(new Rectangle(0, 0, DisplayDevice.Default.Width, DisplayDevice.Default.Height), fx.Run(app => app.Bounds));
-            fx.Click(169, 250);
+            fx.Click(170, 260);
             Assert.Equal(new Rectangle(place, new Size(800, 600)), fx.Run(app => app.Bounds));
         }
 

@@ -68,8 +68,9 @@ void main()
             for (int i = 0; i < keyMap.Length; i++)
                 ImGuiNative.ImGui_IO_KeyMap(i, (int)keyMap[i]);
 
+            // The atlas is built when the program adds its font: built before, it would start with
+            // Dear ImGui's default font, and the added one would never be used.
             _fontTexture = GL.GenTexture();
-            UploadFontTexture();
 
             _program = new ShaderProgram(new Shader(ShaderType.VertexShader, VertexShader), new Shader(ShaderType.FragmentShader, FragmentShader));
             _projUniformIndex = _program.GetUniformLocation("projection");
