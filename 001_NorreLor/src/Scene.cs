@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -274,10 +275,55 @@ namespace NorreLor
             File.WriteAllText(filepath, json, Encoding.UTF8);
         }
 
+        /// <summary>
+        /// Replaces the nodes below the root with the saved ones; the root and its components stay.
+        /// Each node is created under its saved parent, or under the root when the parent was not
+        /// saved, and each component on its node by the type's short name.
+        /// </summary>
         internal void LoadScene(string filepath)
         {
             string json = File.ReadAllText(filepath, Encoding.UTF8);
-            JsonConvert.DeserializeObject<SceneData>(json);
+            SceneData data = JsonConvert.DeserializeObject<SceneData>(json);
+
+            // Destruction is deferred as everywhere else: the old nodes go at the end of the next
+            // update.
+            foreach (var child in RootNode.Children)
+                child.Destroy();
+
+            Dictionary<Guid, SceneNode> loaded = [];
+            foreach (var nodedata in data.SceneNodes)
+            {
+                SceneNode node = loaded.GetValueOrDefault(Guid.Parse((string)nodedata["Parent"]), RootNode).CreateChild();
+                SetSerializedProperties(node, nodedata);
+                loaded.Add(node.Guid, node);
+            }
+
+            var componentTypes = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).Where(t => typeof(Component).IsAssignableFrom(t)).ToList();
+            foreach (var componentdata in data.Components)
+            {
+                Type type = componentTypes.First(t => t.Name == (string)componentdata["ComponentType"]);
+                SceneNode node = loaded[Guid.Parse((string)componentdata["SceneNode"])];
+                var component = (Component)typeof(SceneNode).GetMethod(nameof(SceneNode.CreateComponent)).MakeGenericMethod(type).Invoke(node, null);
+                SetSerializedProperties(component, componentdata);
+
+                // The editor picks through the default camera.
+                if (component is Camera camera && camera.Name == "DefaultCam")
+                    DefaultCamera = camera;
+            }
+        }
+
+        /// <summary>
+        /// Sets the BESerialize properties that the file holds, each read as its own type. The
+        /// references to nodes (Parent, SceneNode) are made by creating the node or component there.
+        /// </summary>
+        private static void SetSerializedProperties(object target, Dictionary<string, object> data)
+        {
+            var properties = target.GetType().GetProperties().Where(prop => prop.IsDefined(typeof(BESerializeAttribute), false) && prop.PropertyType != typeof(SceneNode));
+            foreach (PropertyInfo property in properties)
+            {
+                if (data.TryGetValue(property.Name, out object value))
+                    property.SetValue(target, value == null ? null : JToken.FromObject(value).ToObject(property.PropertyType));
+            }
         }
 
         /// <summary>

@@ -307,16 +307,40 @@ namespace NorreLor.Tests
         }
 
         [Fact]
-        public void M10_F1SavesTheSceneAsJsonAndF3ReadsIt()
+        public void M10_F1SavesTheSceneAsJsonAndF3BuildsItAgain()
         {
             const string file = @"C:\tempextract\scene.txt";
             File.Delete(file);
+            var position = Node("Camera").Position;
             game.OnKeyPressed(KeyCode.KEY_F1);
             var json = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(file));
             Assert.Contains(json["SceneNodes"], n => (string)n["Name"] == "Stack of boxes");
             Assert.Contains(json["Components"], c => (string)c["ComponentType"] == "Camera" && (string)c["Name"] == "DefaultCam");
             Assert.Equal(126, json["Components"].Count(c => (string)c["ComponentType"] == "NewtonBoxCollider"));
-            game.OnKeyPressed(KeyCode.KEY_F3);
+
+            Node("Camera").Position = new Vector3(40, 40, 40);
+            Remove(Node("Plane"));
+            Key((int)KeyCode.KEY_F3);
+            Assert.Equal(new[] { "Camera", "Plane", "Stack of boxes" }, scene.RootNode.Children.Select(n => n.Name));
+            AssertNear(position, Node("Camera").Position);
+            Assert.Same(scene.DefaultCamera, Node("Camera").GetComponents<Camera>().Single());
+            Assert.Single(Node("Camera").GetComponents<MyGame.CameraController>());
+            var plane = Node("Plane");
+            Assert.Equal("White", plane.GetComponents<Model>().Single().Material);
+            Assert.Single(plane.GetComponents<NewtonBody>(), b => b.Mass == 0);
+            AssertNear(new Vector3(0, -0.5f, 0), plane.GetComponents<NewtonBoxCollider>().Single().OffsetPos);
+            var boxes = Node("Stack of boxes").Children;
+            Assert.Equal(125, boxes.Count);
+            for (int i = 0; i < 200; i++)
+                game.OnUpdate(0.5f);
+            Assert.All(boxes, b => Assert.InRange(b.GetWorldPosition().Y, 0.45f, 6f));
+            Click(game.ScreenWidth / 4, game.ScreenHeight * 9 / 10);
+            Assert.Equal(new[] { "Plane" }, Selected());
+            Click(1000, 40);
+
+            // SceneController's Space replaces the stack it made itself, not a loaded one.
+            Remove(Node("Stack of boxes"));
+            Key((int)KeyCode.KEY_SPACE);
         }
 
         [Fact]
