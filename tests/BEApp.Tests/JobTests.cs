@@ -158,7 +158,7 @@ namespace BEApp.Tests
                 Assert.True(ImGuiNative.ImGui_DrawData_CommandList_GetVertexBufferSize(0) > 100);
                 Assert.True(SceneManager.PerformanceInfo.ShaderSwitches >= 4);
                 // The first row, "GC Total memory:", in Roboto Medium 14 px ends by x 166; in Dear
-                // ImGui's default font, 7 px a letter, it runs to x 180.
+                // ImGui's default font, 7 px a letter, its ink runs to x 176.
                 int right = Enumerable.Range(60, 130).Last(x => Enumerable.Range(86, 18).Any(y => Pixel(x, y).G > 150));
                 Assert.InRange(right, 155, 166);
             });
