@@ -62,6 +62,10 @@ namespace MyGame {
 
         public override void OnKeyPressed(NorreLor.KeyCode key) {
             if(key == NorreLor.KeyCode.KEY_SPACE) {
+                if(boxStack != null && boxStack.Destroyed) {
+                    // A scene loaded with F3 holds its own stack in place of the one made here.
+                    boxStack = SceneNode.FindChild("Stack of boxes");
+                }
                 if(boxStack != null) {
                     // The old stack is destroyed first so repeated presses replace the stack
                     // rather than piling up more boxes.

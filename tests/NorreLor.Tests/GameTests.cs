@@ -338,9 +338,10 @@ namespace NorreLor.Tests
             Assert.Equal(new[] { "Plane" }, Selected());
             Click(1000, 40);
 
-            // SceneController's Space replaces the stack it made itself, not a loaded one.
-            Remove(Node("Stack of boxes"));
+            // Space replaces the loaded stack too.
             Key((int)KeyCode.KEY_SPACE);
+            Assert.Single(scene.RootNode.Children, n => n.Name == "Stack of boxes");
+            Assert.Equal(125, Node("Stack of boxes").Children.Count);
         }
 
         [Fact]
