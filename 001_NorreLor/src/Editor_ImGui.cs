@@ -18,9 +18,9 @@ namespace NorreLor
 
         public void SetString(string txt)
         {
-            // Copies at most Size bytes without clearing the rest, so a longer old string leaves
-            // bytes after the new one. A string of exactly Size characters leaves no zero byte at
-            // the end.
+            // The buffer is cleared first, so no bytes of a longer old string stay after the new
+            // one. A string of exactly Size characters leaves no zero byte at the end.
+            Array.Clear(Buffer, 0, Size);
             System.Buffer.BlockCopy(System.Text.Encoding.ASCII.GetBytes(txt), 0, Buffer, 0, Math.Min(Size, txt.Length));
         }
 

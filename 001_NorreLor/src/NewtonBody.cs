@@ -72,9 +72,8 @@ namespace NorreLor
             if (_native == IntPtr.Zero)
             {
                 IntPtr col = collider.CreateNative(World);
-                // Rotation comes from the derived world orientation, while position passes
-                // forceUpdate false.
-                Matrix matrix = Matrix.AffineTransformation(1, SceneNode.GetWorldOrientation(true), SceneNode.GetWorldPosition(forceUpdate: false));
+                // Rotation and position both come from the derived world transform.
+                Matrix matrix = Matrix.AffineTransformation(1, SceneNode.GetWorldOrientation(true), SceneNode.GetWorldPosition(forceUpdate: true));
                 _native = Native.NewtonWorld_CreateDynamicBody(World._native, col, &matrix);
                 // Mass properties are computed from the shape, so this must run before the
                 // collision is released below.

@@ -156,10 +156,12 @@ namespace NorreLor
                 for (int i = 0; i < numEntries; ++i)
                 {
                     Native.RaySceneQueryResult_GetEntry(result, i, out entry);
-                    // Every entry is assumed to carry a GCHandle to a Model. Any other object type
-                    // makes the cast yield null, and reading its SceneNode then throws.
+                    // Only Models are picked: any other object type, such as a camera, makes the
+                    // cast yield null and is skipped.
                     GCHandle handle = GCHandle.FromIntPtr(Native.MovableObject_GetManagedInstance(entry.MovableObject));
                     Model model = handle.Target as Model;
+                    if (model == null)
+                        continue;
                     SceneNode node2 = model.SceneNode;
 
                     nint meshUtil = Native.MeshUtil_Create(node2._native, model._native);

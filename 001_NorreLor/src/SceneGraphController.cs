@@ -33,6 +33,11 @@ namespace NorreLor
         /// shift-click range, and -1 means no anchor yet.
         /// </summary>
         int _lastClickedIdx = -1;
+        /// <summary>
+        /// IDs of the nodes the tree drew expanded this frame, so TraverseSelect numbers the rows
+        /// as BuildTree did.
+        /// </summary>
+        HashSet<uint> _openNodes = new HashSet<uint>();
         string _inspectTitle = null;
         /// <summary>
         /// Set by the Delete key and cleared only by the dialog, so the modal stays up across
@@ -180,6 +185,7 @@ namespace NorreLor
 
                 // Only records the click. Selection changes happen after the whole tree is drawn,
                 // so the set is not changed mid-walk.
+                _openNodes.Clear();
                 BuildTree(Scene.RootNode, ref sceneNodeClicked, ref clickedIdx, ref idx);
 
                 // Pops both style vars pushed above. An unbalanced count would break ImGui's style
@@ -306,6 +312,7 @@ namespace NorreLor
                 // NoTreePushOnOpen and never push.
                 if (nodeOpen)
                 {
+                    _openNodes.Add(node.ID);
                     foreach (var child in node.Children)
                     {                        
                         ++idx;
@@ -335,19 +342,20 @@ namespace NorreLor
 
         /// <summary>
         /// Selects every node whose preorder index lies in [start, end], numbering as BuildTree
-        /// does. Indexes are counted through collapsed nodes as well.
+        /// does: a destroyed node keeps its index but is not selected, and the children of
+        /// destroyed and collapsed nodes are not numbered.
         /// </summary>
         void TraverseSelect(SceneNode node, int start, int end, ref int idx)
         {
             // Once the counter passes end, no later node can be in range, so the walk stops early.
-            if (idx > end)
+            if (idx > end || node.Destroyed)
                 return;
 
             // The index is saved before the children advance the shared counter. For example, with
             // root 0, A 1, A's child 2 and B 3, A still tests as 1.
             var cached = idx;
 
-            if(node.Children.Count > 0)
+            if(node.Children.Count > 0 && _openNodes.Contains(node.ID))
             {
                 foreach (var child in node.Children)
                 {                    

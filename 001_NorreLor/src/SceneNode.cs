@@ -134,10 +134,9 @@ namespace NorreLor
 
             _components.Clear();
 
-            // A node with no parent, such as the root, returns here. Its children and components
-            // are cleared, but its own handle and native node are kept, and it is not marked
-            // Destroyed.
-            if (Parent == null)
+            // The root returns here. Its children and components are cleared, but its own handle
+            // and native node are kept, and it is not marked Destroyed.
+            if (ReferenceEquals(this, Scene.RootNode))
                 return;
 
             if (!parentCall && _parent != null)
@@ -197,13 +196,14 @@ namespace NorreLor
 
         /// <summary>
         /// Only a node's own direct children are checked before descending into a child's subtree,
-        /// so the first match in depth-first order is returned. A child whose Name is null throws.
+        /// so the first match in depth-first order is returned. A child whose Name is null does not
+        /// match.
         /// </summary>
         public SceneNode FindChild(string name, bool recursive = false)
         {
             foreach (SceneNode child in Children)
             {
-                if (child.Name.Equals(name))
+                if (name.Equals(child.Name))
                 {
                     return child;
                 }

@@ -225,6 +225,14 @@ namespace NorreLor.Tests
             Assert.Equal(new[] { "Camera", "Plane", "Stack of boxes" }, Selected());
             Click(60, Row(2), LeftCtrlKey, Ctrl);
             Assert.Equal(new[] { "Camera", "Stack of boxes" }, Selected());
+
+            // A range across the collapsed stack takes the rows as they are drawn.
+            var after = scene.RootNode.CreateChild("After");
+            Click(60, Row(1));
+            Click(60, Row(4), LeftShiftKey, Shift);
+            Assert.Equal(new[] { "After", "Camera", "Plane", "Stack of boxes" }, Selected());
+            Click(60, Row(1));
+            Remove(after);
         }
 
         [Fact]
@@ -245,6 +253,13 @@ namespace NorreLor.Tests
             Assert.True(rotator.Destroyed);
             Assert.Empty(node.Components);
             Remove(node);
+
+            // A text field's buffer set to a shorter string holds that string alone.
+            var buffer = Activator.CreateInstance(typeof(Scene).Assembly.GetType("NorreLor.ImGuiTextBuffer"), 64);
+            var setString = buffer.GetType().GetMethod("SetString");
+            setString.Invoke(buffer, new object[] { "Sphere1000.mesh" });
+            setString.Invoke(buffer, new object[] { "Box" });
+            Assert.Equal("Box", buffer.GetType().GetMethod("GetString").Invoke(buffer, null));
         }
 
         [Fact]
@@ -266,6 +281,12 @@ namespace NorreLor.Tests
             Assert.True(doomed.Destroyed);
             Assert.True(body.Destroyed);
             Assert.Null(Node("Doomed"));
+
+            // A node taken out of the tree is destroyed too.
+            var detached = scene.RootNode.CreateChild("Detached");
+            detached.Parent = null;
+            Remove(detached);
+            Assert.True(detached.Destroyed);
         }
 
         [Fact]
@@ -338,10 +359,13 @@ namespace NorreLor.Tests
             Assert.Equal(new[] { "Plane" }, Selected());
             Click(1000, 40);
 
-            // Space replaces the loaded stack too.
+            // Space replaces the loaded stack too, found among the root's children, an unnamed one
+            // among them.
+            var unnamed = scene.RootNode.CreateChild();
             Key((int)KeyCode.KEY_SPACE);
             Assert.Single(scene.RootNode.Children, n => n.Name == "Stack of boxes");
             Assert.Equal(125, Node("Stack of boxes").Children.Count);
+            Remove(unnamed);
         }
 
         [Fact]
