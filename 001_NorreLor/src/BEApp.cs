@@ -174,7 +174,7 @@ namespace NorreLor
             SceneManager.RootNode.AddNode(body);
             body.Preprocess();
 
-            var joint = NewtonNative.CreateCustomHinge((Matrix4.CreateTranslation(body.Position + new Vector3(0, 0.5f, 0.5f)) * Matrix4.CreateRotationY(MathHelper.DegreesToRadians(90.0f))), body._bodyInstance, (System.IntPtr)0);
+            var joint = NewtonNative.CreateCustomHinge((Matrix4.CreateRotationY(MathHelper.DegreesToRadians(90.0f)) * Matrix4.CreateTranslation(body.Position + new Vector3(0, 0.5f, 0.5f))), body._bodyInstance, (System.IntPtr)0);
         }
 
         private void CreateBoxAndSlider()
@@ -218,7 +218,7 @@ namespace NorreLor
             // Slider frame sits at the red box's near face, rotated 90 degrees about Z so the
             // slider axis lies along world X; the actuator's target position is then driven by
             // BodyManipulator.
-            var joint = NewtonNative.CreateCustomSliderActuator((Matrix4.CreateTranslation(body.Position + new Vector3(-0.5f, 0f, 0f)) * Matrix4.CreateRotationZ(MathHelper.DegreesToRadians(90.0f))), body._bodyInstance, (System.IntPtr)body2._bodyInstance);
+            var joint = NewtonNative.CreateCustomSliderActuator((Matrix4.CreateRotationZ(MathHelper.DegreesToRadians(90.0f)) * Matrix4.CreateTranslation(body.Position + new Vector3(-0.5f, 0f, 0f))), body._bodyInstance, (System.IntPtr)body2._bodyInstance);
 
             // Rate at which the actuator moves toward its target position.
             NewtonNative.CustomSliderActuatorSetLinearRate(joint, 1f);
@@ -533,10 +533,10 @@ namespace NorreLor
             sw.Start();
             // multiply by 1 to go faster or slower
             var timestep = e.Time * 1d;
-            _physicsaccumulator += timestep;
+            // Clamped like the logic accumulator, so after a long stall physics runs at most
+            // MaxSubSteps world updates in one frame, e.g. 0.5 s gives 2 instead of 30.
+            _physicsaccumulator += Math.Min(timestep, MaxSubSteps * PhysicsUpdateRate);
 
-            // Unlike the logic accumulator this one is not clamped, so after a long stall physics
-            // runs every missed step in one frame, e.g. 0.5 s gives 30 world updates.
             while (_physicsaccumulator >= PhysicsUpdateRate)
             {
                 world.PhysicsUpdate(PhysicsUpdateRate);

@@ -59,7 +59,7 @@ namespace NorreLor
             //Link userdata
             GCHandle gcHandle = GCHandle.Alloc(this);
             // This handle lets native callbacks get back to this node. It stays allocated until
-            // Dispose frees it.
+            // Dispose, or OnBodyDestroy when the native side destroys the body, frees it.
             NewtonNative.NewtonBodySetUserData(_bodyInstance, GCHandle.ToIntPtr(gcHandle));
 
             //Set the material
@@ -184,12 +184,12 @@ namespace NorreLor
         private unsafe static void OnCollisionIterator(IntPtr userData, int vertexCount, Vector3* faceArray, int faceId)
         {
             Mesh mesh = (Mesh)GCHandle.FromIntPtr(userData).Target;
-            // Emits one line segment per consecutive vertex pair. For example, 4 vertices give 3
-            // segments, which adds 6 vertices.
-            for (int i = 0; i < vertexCount - 1; i++)
+            // Emits one line segment per edge, the last one closing the face back to its first
+            // vertex. For example, 4 vertices give 4 segments, which adds 8 vertices.
+            for (int i = 0; i < vertexCount; i++)
             {
                 mesh.PositionBuffer.AddVertex(faceArray[i]);
-                mesh.PositionBuffer.AddVertex(faceArray[i + 1]);
+                mesh.PositionBuffer.AddVertex(faceArray[(i + 1) % vertexCount]);
             }
         }
 
@@ -226,12 +226,14 @@ namespace NorreLor
         }
 
         /// <summary>
-        /// Runs when the native side destroys the body. It clears the pointer and marks the node
-        /// disposed, so Dispose will not destroy the body a second time.
+        /// Runs when the native side destroys the body. It frees the user-data handle, clears the
+        /// pointer and marks the node disposed, so Dispose will not destroy the body a second time.
         /// </summary>
         private static void OnBodyDestroy(IntPtr bodyInstance)
         {
-            NewtonDynamicBody body = (NewtonDynamicBody)GCHandle.FromIntPtr(NewtonNative.NewtonBodyGetUserData(bodyInstance)).Target;
+            GCHandle gcHandle = GCHandle.FromIntPtr(NewtonNative.NewtonBodyGetUserData(bodyInstance));
+            NewtonDynamicBody body = (NewtonDynamicBody)gcHandle.Target;
+            gcHandle.Free();
             body._bodyInstance = IntPtr.Zero;
             body.Disposed = true;
         }

@@ -97,8 +97,8 @@ namespace NorreLor
                 {
                     // Multiplying by the parent's inverse world matrix turns the requested world
                     // matrix into a local one, so the node lands at that world pose under its
-                    // current parent.
-                    var worldLocal = _parent._worldTransform.Inverted() * value;
+                    // current parent; with row vectors the parent's inverse comes last.
+                    var worldLocal = value * _parent._worldTransform.Inverted();
                     _rotation = worldLocal.ExtractRotation();
                     _position = worldLocal.ExtractTranslation();
                     _scale = worldLocal.ExtractScale();
@@ -190,8 +190,9 @@ namespace NorreLor
             set
             {
                 _controller = value;
-                // Assigning null throws here, because the back-reference is set on the value.
-                _controller.ParentNode = this;
+                // Assigning null detaches the controller; only a controller gets the back-reference.
+                if (_controller != null)
+                    _controller.ParentNode = this;
             }
         }
 
@@ -286,8 +287,8 @@ namespace NorreLor
         {
             foreach (var node in Children)
             {
-                // A child with a null Name throws here.
-                if (node.Name.Equals(name))
+                // A child with a null Name does not match and is searched like any other.
+                if (name.Equals(node.Name))
                     return node;
 
                 // Depth-first: a match deep inside an earlier child wins over a shallower match in

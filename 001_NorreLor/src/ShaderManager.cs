@@ -19,6 +19,9 @@ namespace NorreLor
             var vShader = new Shader(ShaderType.VertexShader, File.ReadAllText(gameContentFolder + vertexShader));
             var fShader = new Shader(ShaderType.FragmentShader, File.ReadAllText(gameContentFolder + fragmentShader));
             var shaderPgm = new ShaderProgram(vShader, fShader);
+            // The linked program keeps the code, so the shader objects are deleted.
+            GL.DeleteShader(vShader.Handle);
+            GL.DeleteShader(fShader.Handle);
             Shaders.Add(name, shaderPgm);
             return shaderPgm;
 

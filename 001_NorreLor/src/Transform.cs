@@ -11,7 +11,7 @@ namespace NorreLor
         /// <summary>
         /// Degrees-to-radians factor applied to the Euler angles in Rotation.
         /// </summary>
-        public const float deg2rad = 0.017444445f;
+        public const float deg2rad = 0.017453292f;
 
         public Transform()
         {

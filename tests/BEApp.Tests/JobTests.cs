@@ -52,6 +52,8 @@ namespace BEApp.Tests
                 Assert.Equal(9, Bodies().Count);
                 Assert.Equal(2, Bodies().Count(b => b.Debug));
                 Assert.Equal(new[] { 1f, 50f }, Bodies().Where(b => b.Mass > 0).Select(b => b.Mass).OrderBy(m => m));
+                // Found by name past the unnamed world and bodies.
+                Assert.IsType<Model>(SceneManager.RootNode.FindNode("Ground"));
 
                 Assert.True(SceneManager.IrradianceMapMaterial.IrradianceMapBuffer.TextureHandle > 0);
                 Assert.True(SceneManager.PrefilterMapMaterial.PrefilterMapBuffer.TextureHandle > 0);
@@ -88,6 +90,16 @@ namespace BEApp.Tests
                     NewtonNative.NewtonBodyGetMatrix(body._bodyInstance, out Matrix4 matrix);
                     Assert.Equal(matrix, body._currTransform);
                 }
+
+                // A node given a world matrix under a moved and turned parent lands at it.
+                Node parent = new Node { Position = new Vector3(1, 2, 3), Rotation = Quaternion.FromAxisAngle(Vector3.UnitY, 1) };
+                Node child = new Node();
+                parent.AddNode(child);
+                parent.UpdateWorldTransform();
+                Matrix4 pose = Matrix4.CreateRotationX(0.5f) * Matrix4.CreateTranslation(4, 5, 6);
+                child.WorldTransform = pose;
+                child.UpdateWorldTransform();
+                Assert.True((child.WorldTransform.Row1 - pose.Row1).Length < 1e-4f && (child.WorldTransform.Row3 - pose.Row3).Length < 1e-4f, child.WorldTransform.ToString());
             });
         }
 
@@ -112,6 +124,15 @@ namespace BEApp.Tests
             float offset2 = fx.Run(_ => Green.Position.X - Red.Position.X);
             Assert.True(Math.Abs(offset1 - offset0) > 0.2f && Math.Abs(offset2 - offset1) > 0.2f, offset0 + " " + offset1 + " " + offset2);
             Assert.True(Math.Sign(offset1 - offset0) != Math.Sign(offset2 - offset1));
+
+            // The manipulator can be taken off the box and put back.
+            fx.Run(_ =>
+            {
+                Controller manip = Green.Controller;
+                Green.Controller = null;
+                Assert.Null(Green.Controller);
+                Green.Controller = manip;
+            });
         }
 
         [Fact]
