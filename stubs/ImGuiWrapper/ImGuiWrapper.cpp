@@ -1,5 +1,5 @@
 // Stands in for the native ImGuiWrapper library: the flat Cdecl C API that
-// 001_NorreLor/src/ImGuiNative.cs declares, each function handed to Dear ImGui 1.86.
+// NorreLor/src/ImGuiNative.cs declares, each function handed to Dear ImGui 1.86.
 // It does not render; the C# side draws the draw data with OpenGL.
 // C# bool without MarshalAs arrives as a 4-byte int; Vector2/Vector4 are pointers to 2/4 floats.
 #include <stdint.h>

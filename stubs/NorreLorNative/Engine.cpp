@@ -1,5 +1,5 @@
 // Stands in for the native half of the NorreLor engine (NorreLorNative.dll, declared in
-// 001_NorreLor/src/Native.cs): the engine, its SDL2 window with an OpenGL context, the input
+// NorreLor/src/Native.cs): the engine, its SDL2 window with an OpenGL context, the input
 // callbacks, the frame loop and the Dear ImGui 1.86 calls. It draws no 3D scene: each frame
 // clears the window and draws Dear ImGui over it.
 #include "NorreLorNative.h"

@@ -1,5 +1,5 @@
 // Stands in for the native half of the NorreLor engine (NorreLorNative.dll, the flat C API that
-// 001_NorreLor/src/Native.cs declares): the types the three source files share. The math is
+// NorreLor/src/Native.cs declares): the types the three source files share. The math is
 // Bullet's LinearMath; the C# value types arrive as plain floats (Vector3 X,Y,Z; Quaternion
 // X,Y,Z,W; Ray = position then direction; Matrix = 16 floats, row vectors).
 #pragma once

@@ -1,5 +1,5 @@
 // Stands in for the native half of the NorreLor engine (NorreLorNative.dll, declared in
-// 001_NorreLor/src/Native.cs): its Newton physics world, bodies and collision shapes, handed to
+// NorreLor/src/Native.cs): its Newton physics world, bodies and collision shapes, handed to
 // Bullet (libbullet-dev).
 #include "NorreLorNative.h"
 #include <btBulletDynamicsCommon.h>

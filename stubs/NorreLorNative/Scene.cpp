@@ -1,5 +1,5 @@
 // Stands in for the native half of the NorreLor engine (NorreLorNative.dll, declared in
-// 001_NorreLor/src/Native.cs): the renderer's scene graph with Ogre's transform rules, its movable
+// NorreLor/src/Native.cs): the renderer's scene graph with Ogre's transform rules, its movable
 // objects (items, cameras, manual objects), ray scene queries and per-triangle mesh raycasts.
 // Nothing here is drawn.
 #include "NorreLorNative.h"
