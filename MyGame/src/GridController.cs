@@ -87,8 +87,8 @@ namespace MyGame {
                                 // showed.
                                 grid[index].Position = new NorreLor.Vector3(k * stride - xOffset, i * Amplitude + amp, j * stride - yOffset);
                                 grid[index].Orientation = NorreLor.Quaternion.Identity;
-                                _ = grid[index].CreateComponent<NorreLor.NewtonBody>();
-                                _ = grid[index].CreateComponent<NorreLor.NewtonBoxCollider>();
+                                grid[index].CreateComponent<NorreLor.NewtonBody>();
+                                grid[index].CreateComponent<NorreLor.NewtonBoxCollider>();
                             } else if(!GetPhysical && _isphysical) {
                                 grid[index].GetComponents<NorreLor.NewtonBody>().FirstOrDefault()?.Destroy();
                                 grid[index].GetComponents<NorreLor.NewtonBoxCollider>().FirstOrDefault()?.Destroy();

@@ -2,7 +2,7 @@ namespace MyGame {
     public class MyGame : NorreLor.Engine {
         public override void OnInit() {
             // Everything in the scene is built from this one root controller.
-            _ = Scene.RootNode.CreateComponent<SceneController>();
+            Scene.RootNode.CreateComponent<SceneController>();
         }
     }
 }

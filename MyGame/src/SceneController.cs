@@ -10,9 +10,9 @@ namespace MyGame {
             Scene.CreatePlanePrimitive("Plane", 200f, 200f);
             Scene.CreateBoxPrimitive("Box", 1f, 1f, 1f);
 
-            _ = Scene.DefaultCamera.SceneNode.CreateComponent<CameraController>();
+            Scene.DefaultCamera.SceneNode.CreateComponent<CameraController>();
             // The physics world sits on the root node so every body in the scene shares it.
-            _ = Scene.RootNode.CreateComponent<NorreLor.NewtonWorld>().TimeScale = 0.1f;
+            Scene.RootNode.CreateComponent<NorreLor.NewtonWorld>().TimeScale = 0.1f;
 
             var plane = SceneNode.CreateChild("Plane");
             var model = plane.CreateComponent<NorreLor.Model>();
@@ -46,15 +46,15 @@ namespace MyGame {
                     for(int k = 0; k < 5; k++) {
                         var box = boxStack.CreateChild();
                         box.Position = new NorreLor.Vector3(k * 1.1f, j * 1.1f, i * 1.1f) + pos;
-                        box.Orientation = NorreLor.Quaternion.RotationYawPitchRoll(1 * 1f, 0 * 1f, 0 * 1f);
-                        box.Scale = new NorreLor.Vector3(1f, 1f, 1f);
+                        box.Orientation = NorreLor.Quaternion.RotationYawPitchRoll(1f, 0f, 0f);
+                        box.Scale = NorreLor.Vector3.One;
                         var model = box.CreateComponent<NorreLor.Model>();
                         model.Mesh = "Box";
                         model.Material = "Green";
                         model.CastShadows = false;
 
-                        _ = box.CreateComponent<NorreLor.NewtonBody>();
-                        _ = box.CreateComponent<NorreLor.NewtonBoxCollider>();
+                        box.CreateComponent<NorreLor.NewtonBody>();
+                        box.CreateComponent<NorreLor.NewtonBoxCollider>();
                     }
                 }
             }

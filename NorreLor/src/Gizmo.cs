@@ -108,17 +108,15 @@ namespace NorreLor
             int index = 0;
             for (int i = 0; i < 33; i++)
             {
-                // The variable named outer uses radius 0.5 and inner uses 1.0, so the band runs
-                // from 0.5 to 1.0 regardless of those names.
-                float outerX = (float)System.Math.Cos(i * step - (float)System.Math.PI / 2.0f) * 0.5f;
-                float outerZ = (float)System.Math.Sin(i * step - (float)System.Math.PI / 2.0f) * 0.5f;
-                float innerX = (float)System.Math.Cos(i * step - (float)System.Math.PI / 2.0f) * 1.0f;
-                float innerZ = (float)System.Math.Sin(i * step - (float)System.Math.PI / 2.0f) * 1.0f;
+                float innerX = (float)System.Math.Cos(i * step - (float)System.Math.PI / 2.0f) * 0.5f;
+                float innerZ = (float)System.Math.Sin(i * step - (float)System.Math.PI / 2.0f) * 0.5f;
+                float outerX = (float)System.Math.Cos(i * step - (float)System.Math.PI / 2.0f) * 1.0f;
+                float outerZ = (float)System.Math.Sin(i * step - (float)System.Math.PI / 2.0f) * 1.0f;
 
                 // The circle's x and z are mapped to mesh z and -y, which puts the arc in the YZ
                 // plane; at i = 0 the vertices are (0, 0.5, 0) and (0, 1, 0).
-                arcVerts[index++] = new Vector3(0.0f, -outerZ, outerX);
                 arcVerts[index++] = new Vector3(0.0f, -innerZ, innerX);
+                arcVerts[index++] = new Vector3(0.0f, -outerZ, outerX);
             }
 
             // 32 quads × 2 triangles × 3 indices = 192 indices; the highest index, 31*2+3 = 65, is

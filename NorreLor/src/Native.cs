@@ -556,9 +556,9 @@ namespace NorreLor
         [DllImport(nativeLib, CallingConvention = CallingConvention.Cdecl)]
         internal static extern float ImGui_GetFontSize();
         [DllImport(nativeLib, CallingConvention = CallingConvention.Cdecl)]
-        internal static extern void ImGui_Indent(float ident);
+        internal static extern void ImGui_Indent(float indent);
         [DllImport(nativeLib, CallingConvention = CallingConvention.Cdecl)]
-        internal static extern void ImGui_Unindent(float ident);
+        internal static extern void ImGui_Unindent(float indent);
         /// <summary>
         /// Each push must be balanced by ImGui_PopStyleVar with a matching count before the frame
         /// ends.

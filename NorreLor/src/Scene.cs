@@ -227,19 +227,19 @@ namespace NorreLor
                 var properties = node.GetType().GetProperties().Where(prop => prop.IsDefined(typeof(BESerializeAttribute), false));
                 foreach (PropertyInfo property in properties)
                 {
-                    object pi = property.GetValue(node);
+                    object value = property.GetValue(node);
                     // References to other nodes or components are stored as their Guid, with
                     // Guid.Empty for null, so the JSON holds no object graph and no cycles.
                     if (property.PropertyType.IsClass && property.PropertyType.Name == "SceneNode")
                     {
-                        nodedata.Add(property.Name, pi == null ? Guid.Empty : ((SceneNode)pi).Guid);
+                        nodedata.Add(property.Name, value == null ? Guid.Empty : ((SceneNode)value).Guid);
                     }
                     else if (property.PropertyType.IsClass && typeof(Component).IsAssignableFrom(property.PropertyType))
                     {
-                        nodedata.Add(property.Name, pi == null ? Guid.Empty : ((Component)pi).Guid);
+                        nodedata.Add(property.Name, value == null ? Guid.Empty : ((Component)value).Guid);
                     }
                     else
-                        nodedata.Add(property.Name, pi);
+                        nodedata.Add(property.Name, value);
                 }
                 scenenodes.Add(nodedata);
 
@@ -256,17 +256,17 @@ namespace NorreLor
                         properties = component.GetType().GetProperties().Where(prop => prop.IsDefined(typeof(BESerializeAttribute), false));
                         foreach (PropertyInfo property in properties)
                         {
-                            object pi = property.GetValue(component);
+                            object value = property.GetValue(component);
                             if (property.PropertyType.IsClass && property.PropertyType.Name == "SceneNode")
                             {
-                                componentdata.Add(property.Name, pi == null ? Guid.Empty : ((SceneNode)pi).Guid);
+                                componentdata.Add(property.Name, value == null ? Guid.Empty : ((SceneNode)value).Guid);
                             }
                             else if (property.PropertyType.IsClass && typeof(Component).IsAssignableFrom(property.PropertyType))
                             {
-                                componentdata.Add(property.Name, pi == null ? Guid.Empty : ((Component)pi).Guid);
+                                componentdata.Add(property.Name, value == null ? Guid.Empty : ((Component)value).Guid);
                             }
                             else
-                                componentdata.Add(property.Name, pi);
+                                componentdata.Add(property.Name, value);
                         }
                         components.Add(componentdata);
                     }

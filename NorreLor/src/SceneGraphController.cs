@@ -680,7 +680,7 @@ namespace NorreLor
 
             // Near ±90 degrees of pitch, roll and yaw cannot be told apart. Roll is then fixed to
             // 0 and yaw takes the whole rotation.
-            if (Math.Cos(euler.Y) > 1.0E-06F)
+            if (Math.Cos(euler.Y) > 1e-6f)
             {
                 euler.Z = (float)Math.Atan2(2 * (xy + zw), 1 - 2 * (ysqr + zsqr));
                 euler.X = (float)Math.Atan2(2 * (yz + xw), (1 - 2 * (ysqr + xsqr)));
