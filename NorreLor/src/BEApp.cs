@@ -174,7 +174,7 @@ namespace NorreLor
             SceneManager.RootNode.AddNode(body);
             body.Preprocess();
 
-            var joint = NewtonNative.CreateCustomHinge((Matrix4.CreateRotationY(MathHelper.DegreesToRadians(90.0f)) * Matrix4.CreateTranslation(body.Position + new Vector3(0, 0.5f, 0.5f))), body._bodyInstance, (System.IntPtr)0);
+            var joint = NewtonNative.CreateCustomHinge((Matrix4.CreateRotationY(MathHelper.DegreesToRadians(90.0f)) * Matrix4.CreateTranslation(body.Position + new Vector3(0, 0.5f, 0.5f))), body._bodyInstance, IntPtr.Zero);
         }
 
         private void CreateBoxAndSlider()
@@ -218,7 +218,7 @@ namespace NorreLor
             // Slider frame sits at the red box's near face, rotated 90 degrees about Z so the
             // slider axis lies along world X; the actuator's target position is then driven by
             // BodyManipulator.
-            var joint = NewtonNative.CreateCustomSliderActuator((Matrix4.CreateRotationZ(MathHelper.DegreesToRadians(90.0f)) * Matrix4.CreateTranslation(body.Position + new Vector3(-0.5f, 0f, 0f))), body._bodyInstance, (System.IntPtr)body2._bodyInstance);
+            var joint = NewtonNative.CreateCustomSliderActuator((Matrix4.CreateRotationZ(MathHelper.DegreesToRadians(90.0f)) * Matrix4.CreateTranslation(body.Position + new Vector3(-0.5f, 0f, 0f))), body._bodyInstance, body2._bodyInstance);
 
             // Rate at which the actuator moves toward its target position.
             NewtonNative.CustomSliderActuatorSetLinearRate(joint, 1f);
@@ -230,12 +230,12 @@ namespace NorreLor
             // ground with walls
             PbrMaterial pbr = new PbrMaterial(Color4.CornflowerBlue, 0.0f, 0.5f);
             pbr.Ambient = pbr.Albedo;
-            var ground = Mesh.Box(19, 0.5f, 0.1f);
+            var railMesh = Mesh.Box(19, 0.5f, 0.1f);
 
             NewtonDynamicBody wall1a = new NewtonDynamicBody(0.0f);
             wall1a.AddNode(new NewtonBox(new Vector3(19, 0.5f, 0.1f)));
 
-            Model wallModela = new Model("WallA", ground, pbr);
+            Model wallModela = new Model("WallA", railMesh, pbr);
             wall1a.AddNode(wallModela);
 
             // Two thin static rails at z = ±0.6 sit just outside the 1-unit-wide boxes, guiding
@@ -248,7 +248,7 @@ namespace NorreLor
             NewtonDynamicBody wall2a = new NewtonDynamicBody(0.0f);
             wall2a.AddNode(new NewtonBox(new Vector3(19, 0.5f, 0.1f)));
 
-            Model wallModelb = new Model("WallB", ground, pbr);
+            Model wallModelb = new Model("WallB", railMesh, pbr);
             wall2a.AddNode(wallModelb);
 
             wall2a.Position = new Vector3(0.0f, 0.5f, -0.6f);

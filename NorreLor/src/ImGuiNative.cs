@@ -178,7 +178,7 @@ namespace NorreLor
         internal static extern unsafe void ImGui_IO_GetDisplaySize(Vector2* size);
 
         [DllImport(ImGuiLib, CallingConvention = CallingConvention.Cdecl)]
-        internal static extern unsafe void ImGui_IO_SetDisplayFrameBufferScale(Vector2* size);
+        internal static extern unsafe void ImGui_IO_SetDisplayFrameBufferScale(Vector2* scale);
 
         [DllImport(ImGuiLib, CallingConvention = CallingConvention.Cdecl)]
         internal static extern unsafe void ImGui_IO_GetDisplayFrameBufferScale(Vector2* scale);

@@ -95,7 +95,7 @@ namespace NorreLor
                 material.SetViewUniform(views[i]);
                 GL.FramebufferTexture2D(FramebufferTarget.Framebuffer, FramebufferAttachment.ColorAttachment0, TextureTarget.TextureCubeMapPositiveX + i, _texHandle, 0);
                 // Each face clears to a different blue level, i/6, e.g. face 3 gives 0.5.
-                GL.ClearColor(new Color4(0.1f, 0.1f, 0.16666667f * i, 1.0f));
+                GL.ClearColor(new Color4(0.1f, 0.1f, 1.0f/6f * i, 1.0f));
                 GL.Clear(ClearBufferMask.ColorBufferBit | ClearBufferMask.DepthBufferBit);
 
                 // Bind Mesh, Draw

@@ -165,7 +165,6 @@ namespace NorreLor
         private unsafe void GenerateDebugMesh()
         {
             IntPtr collision = NewtonNative.NewtonBodyGetCollision(_bodyInstance);
-            Matrix4 identity = Matrix4.Identity;
 
             debugMesh = new Mesh();
             debugMesh.EnablePositionBuffer();
@@ -174,7 +173,7 @@ namespace NorreLor
             // The handle is only needed during the synchronous polygon walk, so it is freed right
             // after.
             GCHandle gcHandle = GCHandle.Alloc(debugMesh);
-            NewtonNative.NewtonCollisionForEachPolygonDo(collision, identity, OnCollisionIterator, GCHandle.ToIntPtr(gcHandle));
+            NewtonNative.NewtonCollisionForEachPolygonDo(collision, Matrix4.Identity, OnCollisionIterator, GCHandle.ToIntPtr(gcHandle));
             gcHandle.Free();
 
             debugMesh.PrepareBuffers();

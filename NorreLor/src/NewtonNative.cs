@@ -646,10 +646,10 @@ namespace NorreLor
 		/// </summary>
 		/// <param name="mesh">Mesh object pointer.</param>
 		/// <param name="frontMaterial">Material ID used on the front face box mapping.</param>
-		/// <param name="sizeMaterial">Material ID used on the rear face box mapping.</param>
+		/// <param name="sideMaterial">Material ID used on the rear face box mapping.</param>
 		/// <param name="topMaterial">Material ID used on the up face box mapping.</param>
 		[DllImport(newtonLib, CallingConvention = CallingConvention.Cdecl)]
-		internal static extern void NewtonMeshApplyBoxMapping(IntPtr mesh, int frontMaterial, int sizeMaterial, int topMaterial);
+		internal static extern void NewtonMeshApplyBoxMapping(IntPtr mesh, int frontMaterial, int sideMaterial, int topMaterial);
 
 		/// <summary>
 		/// Progress hook for NewtonMeshApplyAngleBasedMapping. progressPercent reports how far the

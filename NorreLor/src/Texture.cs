@@ -31,7 +31,7 @@ namespace NorreLor
             Bitmap image = new Bitmap(ConfigurationManager.AppSettings.Get("AssetsPath") + file);
             // Flipping vertically turns the image's top-down rows into the bottom-up row order
             // that OpenGL expects.
-            image.RotateFlip(RotateFlipType.Rotate180FlipX);
+            image.RotateFlip(RotateFlipType.RotateNoneFlipY);
             // Locking as 32-bit ARGB gives bytes in B, G, R, A order in memory on little-endian
             // machines, which matches the Bgra upload format.
             var bmData = image.LockBits(new Rectangle(0, 0, image.Width, image.Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
