@@ -11,7 +11,7 @@ using Xunit;
 namespace BEApp.Tests
 {
     /// <summary>
-    /// The demo's jobs B1 to B7, each through its own code in one window (see AppFixture).
+    /// The demo's jobs, each through its own code in one window (see AppFixture).
     /// </summary>
     [Collection("app")]
     public class JobTests
@@ -41,7 +41,7 @@ namespace BEApp.Tests
         }
 
         [Fact]
-        public void B1_StartMakesTheMapsAndDrawsTheSceneUnderTheSky()
+        public void StartMakesTheMapsAndDrawsTheSceneUnderTheSky()
         {
             fx.Run(app =>
             {
@@ -73,7 +73,7 @@ namespace BEApp.Tests
         }
 
         [Fact]
-        public void B2_PhysicsRestsTheBoxesOnTheGroundAndMovesEachNode()
+        public void PhysicsRestsTheBoxesOnTheGroundAndMovesEachNode()
         {
             fx.Updates(180);
             fx.Run(app =>
@@ -104,7 +104,7 @@ namespace BEApp.Tests
         }
 
         [Fact]
-        public void B3_SpacePushesTheGreenBoxAlongMinusXAndUpDownMoveTheSlider()
+        public void SpacePushesTheGreenBoxAlongMinusXAndUpDownMoveTheSlider()
         {
             fx.Updates(60);
             Vector3 start = fx.Run(_ => Green.Position);
@@ -136,7 +136,7 @@ namespace BEApp.Tests
         }
 
         [Fact]
-        public void B4_WASDMoveTheCameraLeftShiftTriplesTheSpeedAndRightDragTurnsIt()
+        public void WASDMoveTheCameraLeftShiftTriplesTheSpeedAndRightDragTurnsIt()
         {
             Camera camera = fx.Run(_ => SceneManager.ActiveCamera);
             Matrix4 home = fx.Run(_ => camera.LocalTransform);
@@ -170,7 +170,7 @@ namespace BEApp.Tests
         }
 
         [Fact]
-        public void B5_TheOverlayIsDrawnAndItsFullscreenCheckboxActs()
+        public void TheOverlayIsDrawnAndItsFullscreenCheckboxActs()
         {
             fx.Frames(1);
             fx.Run(app =>
@@ -210,7 +210,7 @@ namespace BEApp.Tests
         }
 
         [Fact]
-        public void B6_EscapeOpensQuitAndNoClosesIt()
+        public void EscapeOpensQuitAndNoClosesIt()
         {
             OpenQuitDialog();
             // "No", right of "Yes" in the dialog at the middle of the window
@@ -219,7 +219,7 @@ namespace BEApp.Tests
         }
 
         [Fact]
-        public void B6_YesInTheQuitDialogEndsTheProgram()
+        public void YesInTheQuitDialogEndsTheProgram()
         {
             var start = new ProcessStartInfo("mono", "BEApp.exe") { UseShellExecute = false, RedirectStandardOutput = true };
             using (Process program = Process.Start(start))
@@ -234,10 +234,12 @@ namespace BEApp.Tests
                 Assert.True(program.WaitForExit(20000));
                 Assert.Contains("BAI!", program.StandardOutput.ReadToEnd());
             }
+            // The keyboard focus went with the program's window: the tests' window takes it back.
+            AppFixture.Xdo("search --pid " + Process.GetCurrentProcess().Id + " --class \"\" windowfocus --sync");
         }
 
         [Fact]
-        public void B7_TypedCharactersGoToImGuiWhileItWantsTheKeyboard()
+        public void TypedCharactersGoToImGuiWhileItWantsTheKeyboard()
         {
             var typed = new List<char>();
             fx.Run(app => app.KeyPress += (s, e) => typed.Add(e.KeyChar));

@@ -37,7 +37,7 @@ namespace NorreLor.Tests
     }
 
     /// <summary>
-    /// The jobs M1 to M12 through the game's and the engine's own code. Input reaches the engine's
+    /// The game's jobs through its own and the engine's code. Input reaches the engine's
     /// real loop as SDL events; the mouse is moved with SDL's warp. Each test leaves the scene as it
     /// found it (Camera, Plane, Stack of boxes).
     /// </summary>
@@ -153,7 +153,7 @@ namespace NorreLor.Tests
         static int Row(int i) => 44 + 13 * i;
 
         [Fact]
-        public void M01_InitMakesCameraPlaneAndStack()
+        public void InitMakesCameraPlaneAndStack()
         {
             var camera = Node("Camera");
             AssertNear(new Vector3(0, 15, 30), camera.GetWorldPosition());
@@ -167,7 +167,7 @@ namespace NorreLor.Tests
         }
 
         [Fact]
-        public void M02_BoxesFallAndRestOnThePlane()
+        public void BoxesFallAndRestOnThePlane()
         {
             var boxes = Node("Stack of boxes").Children;
             for (int i = 0; i < 200; i++)
@@ -180,7 +180,7 @@ namespace NorreLor.Tests
         }
 
         [Fact]
-        public void M03_SpaceReplacesTheStack()
+        public void SpaceReplacesTheStack()
         {
             var old = Node("Stack of boxes");
             Key((int)KeyCode.KEY_SPACE);
@@ -193,7 +193,7 @@ namespace NorreLor.Tests
         }
 
         [Fact]
-        public void M04_RightMouseFliesTheCamera()
+        public void RightMouseFliesTheCamera()
         {
             var camera = Node("Camera");
             var (position, orientation) = (camera.Position, camera.Orientation);
@@ -217,7 +217,7 @@ namespace NorreLor.Tests
         }
 
         [Fact]
-        public void M05_SceneWindowClickCtrlAndShiftSelect()
+        public void SceneWindowClickCtrlAndShiftSelect()
         {
             Click(60, Row(1));
             Assert.Equal(new[] { "Camera" }, Selected());
@@ -236,7 +236,7 @@ namespace NorreLor.Tests
         }
 
         [Fact]
-        public void M06_InspectorEditsTheNodeAndClosesComponents()
+        public void InspectorEditsTheNodeAndClosesComponents()
         {
             var node = scene.RootNode.CreateChild("Inspected");
             var rotator = node.CreateComponent<MyGame.RotatorController>();
@@ -252,6 +252,8 @@ namespace NorreLor.Tests
             Click(605, 138);
             Assert.True(rotator.Destroyed);
             Assert.Empty(node.Components);
+            // The sky: the selection is cleared before the node goes.
+            Click(1000, 40);
             Remove(node);
 
             // A text field's buffer set to a shorter string holds that string alone.
@@ -263,7 +265,7 @@ namespace NorreLor.Tests
         }
 
         [Fact]
-        public void M07_DeleteAsksThenDestroysTheNodeAndItsBody()
+        public void DeleteAsksThenDestroysTheNodeAndItsBody()
         {
             var doomed = scene.RootNode.CreateChild("Doomed");
             doomed.Position = new Vector3(20, 1, 0);
@@ -290,7 +292,7 @@ namespace NorreLor.Tests
         }
 
         [Fact]
-        public void M08_CtrlASelectsEveryNode()
+        public void CtrlASelectsEveryNode()
         {
             Key((int)KeyCode.KEY_A, Ctrl);
             Assert.Equal(scene.GetFlattenedSceneGraph().Count, Selected().Length);
@@ -311,7 +313,7 @@ namespace NorreLor.Tests
         }
 
         [Fact]
-        public void M09_ClickPicksTheModelUnderTheMouseEvenAfterSpaceDestroyedTheSelection()
+        public void ClickPicksTheModelUnderTheMouseEvenAfterSpaceDestroyedTheSelection()
         {
             StackTarget();
             Click(game.ScreenWidth / 2, game.ScreenHeight / 2);
@@ -328,7 +330,7 @@ namespace NorreLor.Tests
         }
 
         [Fact]
-        public void M10_F1SavesTheSceneAsJsonAndF3BuildsItAgain()
+        public void F1SavesTheSceneAsJsonAndF3BuildsItAgain()
         {
             const string file = @"C:\tempextract\scene.txt";
             File.Delete(file);
@@ -369,7 +371,7 @@ namespace NorreLor.Tests
         }
 
         [Fact]
-        public void M11_GridAndRotatorControllersAct()
+        public void GridAndRotatorControllersAct()
         {
             var gridNode = scene.RootNode.CreateChild("Grid");
             gridNode.Position = new Vector3(-30, 10, 0);
@@ -404,7 +406,7 @@ namespace NorreLor.Tests
         }
 
         [Fact]
-        public void M12_ClosingTheWindowDestroysTheSceneThenDisposeEndsTheEngine()
+        public void ClosingTheWindowDestroysTheSceneThenDisposeEndsTheEngine()
         {
             var other = new MyGame.MyGame();
             other.Init();
